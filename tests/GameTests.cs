@@ -106,4 +106,28 @@ public class GameTests {
 		Frames (0.02f);
 		Assert.Contains ("menu", Program.Look ());
 	}
+
+	[Fact]
+	public void AtDepthOneTheAIPlaysForTheMostDiscsOrPasses () {
+		game = Program.Build ("ai", "ai", 4);
+		Program.Run ("depth 1");
+		var ai = game._Players [1].GetComponent<AIPlayer> ();
+		var board = new Board (4, 4, game.boardObject);
+		foreach (int color in new[] { 0, 1 }) {
+			// (2, 0) comes first and flips one; (3, 2) flips two
+			board.state = RulesTests.Parse (color == 1, "XO..", "....", "XOO.", "....");
+			Assert.Equal (new Vector2i (3, 2), Request (ai, board, color).point);
+			board.state = RulesTests.Parse (color == 1, "OX..", "....", "....", "....");
+			Assert.Equal (-1, Request (ai, board, color).color);
+		}
+	}
+
+	static PlayerMove Request (AIPlayer ai, Board board, int color) {
+		PlayerMove? chosen = null;
+		ai.RequestMove (board, color, move => chosen = move);
+		for (int i = 0; i < 500 && chosen == null; i++) {
+			Frames (0.02f);
+		}
+		return chosen.Value;
+	}
 }

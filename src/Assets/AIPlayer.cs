@@ -47,7 +47,7 @@ public class AIPlayer : MonoBehaviour, IPlayer {
                 count += 1;
             }
         }
-        return 0;
+        return count;
     }
 
     // Negamax to find the best move
@@ -59,7 +59,7 @@ public class AIPlayer : MonoBehaviour, IPlayer {
         var otherMoves = BoardState.GetValidMoves (state, otherColor);
         // Exit condition
         if (depth == 0 || (moves.Count == 0 && otherMoves.Count == 0)) {
-            return (color == 0 ? 1 : -1) * Evaluate(state, color);
+            return Evaluate(state, color);
         }
         // Treat forced "passing" as a move
         if (moves.Count == 0) {
