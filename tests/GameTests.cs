@@ -130,4 +130,12 @@ public class GameTests {
 		}
 		return chosen.Value;
 	}
+
+	[Fact]
+	public void AfterPlayThePlayersMoveInTurn () {
+		Start ("ai", "ai");
+		Frames (2f);
+		var colors = Regex.Matches (output.ToString (), @"AI likes .* as (\d)").Cast<Match> ().Select (m => m.Groups [1].Value);
+		Assert.Equal (new[] { "0", "1", "0" }, colors.Take (3));
+	}
 }

@@ -169,6 +169,7 @@ public class Game : MonoBehaviour {
 				PlacePiece (new Vector2i (x, y), color);
 			}
 		}
+		StopAllCoroutines (); // the starting discs pass no turn
 	}
 
 	public void StartGame() {
