@@ -167,7 +167,7 @@ namespace UnityEngine {
 
 	// the player loop: the host steps it once a frame
 	public static class Engine {
-		public const float fixedStep = 0.02f;
+		internal const float fixedStep = 0.02f;
 		internal static int frame;
 		static float fixedTime;
 
@@ -210,7 +210,7 @@ namespace UnityEngine {
 
 	public static class Time {
 		public static float deltaTime { get; internal set; }
-		public static float time { get; internal set; }
+		internal static float time;
 	}
 
 	public enum KeyCode {
