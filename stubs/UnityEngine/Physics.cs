@@ -81,7 +81,8 @@ namespace UnityEngine {
 				if (!o.activeSelf || r == null) {
 					continue;
 				}
-				Vector3 min = r.bounds.min, max = min + r.bounds.size;
+				Bounds b = r.bounds;
+				Vector3 min = b.min, max = min + b.size;
 				float near = 0f, far = maxDistance;
 				if (Slab (ray.origin.x, ray.direction.x, min.x, max.x, ref near, ref far)
 				    && Slab (ray.origin.y, ray.direction.y, min.y, max.y, ref near, ref far)
