@@ -65,7 +65,7 @@ public class AIPlayer : MonoBehaviour, IPlayer {
         if (moves.Count == 0) {
             moves.Add (new PlayerMove () { color = -1 });
         }
-        int value = -999;
+        int value = -INFINITY;
         foreach (var move in moves) {
             BoardState newState = BoardState.ApplyMove (state, move);
             PlayerMove nextMove = new PlayerMove ();
