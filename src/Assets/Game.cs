@@ -95,8 +95,8 @@ public class Game : MonoBehaviour {
 
 		while (flips.Count > 0) {
 			Queue<Vector2i> newFlips = new Queue<Vector2i> (8);
-			Vector2i state = flips.Dequeue ();
-			newState = BoardState.CheckForFlips (newState, state, ref newFlips);
+			Vector2i start = flips.Dequeue ();
+			newState = BoardState.CheckForFlips (newState, start, ref newFlips);
 			board.state = newState;
 			flipCombo.Add (newFlips);
 			foreach (Vector2i f in newFlips) {
